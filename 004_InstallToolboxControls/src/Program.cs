@@ -5,6 +5,7 @@ namespace InstallToolboxControls
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
+    using Process = System.Diagnostics.Process;
     using System.IO;
     using System.Runtime.InteropServices;
     using System.Runtime.Versioning;
