@@ -15,8 +15,9 @@ namespace Examples
             {
                 case "browse": BrowseExample.Run(); return 0;
                 case "itemsets": ItemSetsExample.Run(); return 0;
+                case "versions": VersionsExample.Run(args[1]); return 0;
             }
-            Console.WriteLine("usage: Examples.exe browse | itemsets");
+            Console.WriteLine("usage: Examples.exe browse | itemsets | versions ADDRESS");
             return 1;
         }
     }
