@@ -16,8 +16,9 @@ namespace Examples
                 case "browse": BrowseExample.Run(); return 0;
                 case "itemsets": ItemSetsExample.Run(); return 0;
                 case "versions": VersionsExample.Run(args[1]); return 0;
+                case "wizard": WizardExample.Run(); return 0;
             }
-            Console.WriteLine("usage: Examples.exe browse | itemsets | versions ADDRESS");
+            Console.WriteLine("usage: Examples.exe browse | itemsets | versions ADDRESS | wizard");
             return 1;
         }
     }
