@@ -109,7 +109,6 @@ namespace Tests
             InstallerDir("WizardInstallW.VS2017.exe", true);
             string vs = Path.Combine(root, "vs15\\");
             Directory.CreateDirectory(vs + "Common7\\IDE\\PublicAssemblies\\");
-            Hkcu("SOFTWARE\\Microsoft", "unused", "");
             return Devenv(vs + "Common7\\IDE\\devenv.com", devenvExit);
         }
 
