@@ -248,6 +248,7 @@ namespace ServiceManager
             //
             this.menuLoad.Index = 0;
             this.menuLoad.Text = "Load XML Configuration File";
+            this.menuLoad.Click += new System.EventHandler(this.menuLoad_Click);
             //
             // MenuItem7
             //
@@ -258,11 +259,13 @@ namespace ServiceManager
             //
             this.menuSave.Index = 2;
             this.menuSave.Text = "Save XML Configuration File";
+            this.menuSave.Click += new System.EventHandler(this.menuSave_Click);
             //
             // menuSaveAs
             //
             this.menuSaveAs.Index = 3;
             this.menuSaveAs.Text = "Save XML Configuration File As ...";
+            this.menuSaveAs.Click += new System.EventHandler(this.menuSaveAs_Click);
             //
             // MenuItem2
             //

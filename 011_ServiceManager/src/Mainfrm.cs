@@ -17,6 +17,7 @@ namespace ServiceManager
         private ArrayList TagDefs;
 
         private string MyDir;
+        private string CfgFile;
 
         [STAThread]
         static public void Main() {
@@ -299,6 +300,64 @@ namespace ServiceManager
             if (text == null)
                 text = "";
             return text;
+        }
+
+        private void menuLoad_Click(object sender, System.EventArgs e)
+        {
+            OpenFileDialog1.InitialDirectory = MyDir;
+            OpenFileDialog1.Filter = "XML files (*.xml)|*.xml|All files (*.*)|*.*";
+            if (OpenFileDialog1.ShowDialog() == DialogResult.OK)
+                LoadConfig(OpenFileDialog1.FileName);
+        }
+        /// <summary>
+        /// Loads the file into CurrCfg and puts clones of its tags into TagDefs; a file that
+        /// doesn't load leaves both as they were.
+        /// </summary>
+        private void LoadConfig(string fileName)
+        {
+            try {
+                Config cfg = XmlConfig.LoadXmlFile(fileName);
+                CurrCfg = cfg;
+                TagDefs.Clear();
+                if (cfg.Tags != null) {
+                    foreach (Transfer tag in cfg.Tags)
+                        TagDefs.Add(tag.Clone());
+                }
+                CfgFile = fileName;
+            }
+            catch (Exception ex) {
+                MessageBox.Show(ex.Message, "Load XML Configuration File");
+            }
+        }
+        private void menuSave_Click(object sender, System.EventArgs e)
+        {
+            if (CfgFile == null)
+                menuSaveAs_Click(sender, e);
+            else
+                SaveConfig(CfgFile);
+        }
+        private void menuSaveAs_Click(object sender, System.EventArgs e)
+        {
+            SaveFileDialog1.InitialDirectory = MyDir;
+            SaveFileDialog1.Filter = "XML files (*.xml)|*.xml|All files (*.*)|*.*";
+            if (SaveFileDialog1.ShowDialog() == DialogResult.OK)
+                SaveConfig(SaveFileDialog1.FileName);
+        }
+        /// <summary>
+        /// Writes CurrCfg, with TagDefs as its tags, to the file.
+        /// </summary>
+        private void SaveConfig(string fileName)
+        {
+            try {
+                if (CurrCfg == null)
+                    CurrCfg = new Config();
+                CurrCfg.Tags = (Transfer[])TagDefs.ToArray(typeof(Transfer));
+                XmlConfig.WriteXmlFile(fileName, CurrCfg);
+                CfgFile = fileName;
+            }
+            catch (Exception ex) {
+                MessageBox.Show(ex.Message, "Save XML Configuration File");
+            }
         }
 
         private void btnDone_Click(object sender, System.EventArgs e)
