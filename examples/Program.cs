@@ -17,8 +17,9 @@ namespace Examples
                 case "itemsets": ItemSetsExample.Run(); return 0;
                 case "versions": VersionsExample.Run(args[1]); return 0;
                 case "wizard": WizardExample.Run(); return 0;
+                case "opcserver": OpcServerExample.Run(); return 0;
             }
-            Console.WriteLine("usage: Examples.exe browse | itemsets | versions ADDRESS | wizard");
+            Console.WriteLine("usage: Examples.exe browse | itemsets | versions ADDRESS | wizard | opcserver");
             return 1;
         }
     }
