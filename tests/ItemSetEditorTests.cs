@@ -149,8 +149,17 @@ namespace Tests
                 Assert.Equal(System.Drawing.Color.Black, sets.Items[0].ForeColor);
                 sets.Items[0].Selected = true;
                 Field<Button>(form, "btnRemoveSet").PerformClick();
+                // The highlighted last set, holding a value, is removed; its value goes from
+                // lvItems and a set added next is highlighted.
+                Field<Button>(form, "btnAddSet").PerformClick();
+                Field<ListView>(form, "lvGroupItems").Items[0].Selected = true;
+                Field<Button>(form, "btnAdd").PerformClick();
+                Field<Button>(form, "btnRemoveSet").PerformClick();
+                Assert.Equal(0, Field<ListView>(form, "lvItems").Items.Count);
+                Field<Button>(form, "btnAddSet").PerformClick();
+                Assert.Equal(System.Drawing.Color.Blue, sets.Items[1].ForeColor);
             });
-            Assert.Equal(1, group.ItemSets.Count);
+            Assert.Equal(2, group.ItemSets.Count);
             Assert.NotSame(first, group.ItemSets[0]);
         }
     }

@@ -234,7 +234,32 @@ namespace Tests
             Assert.Equal(1000u, keepAlive);
             Assert.Equal(-2147467259, AEWrapper.maeCancelRefresh(sub, 0));
             AEWrapper.maeRemoveSubscription(sub, subscription->m_callbackHandle);
-            Assert.Equal(-2147467259, AEWrapper.maeRefresh(sub, 0));
+            Assert.Contains("EventSubscription.Remove", AppPlugin.Calls);
+        }
+
+        [Fact]
+        public void RemovedSubscriptionsAndBrowsersAreNoLongerHeld()
+        {
+            List<WeakReference> removed = new List<WeakReference>();
+            // Made and removed on a thread of their own, so that no stack still points at them.
+            System.Threading.Thread thread = new System.Threading.Thread(() =>
+            {
+                int server = AEWrapper.maeCreateAEServer();
+                int browser;
+                AEWrapper.maeCreateBrowser(server, &browser);
+                COpcEventSubscription* subscription;
+                int sub = Subscribe(server, out subscription);
+                foreach (int handle in new[] { browser, sub, subscription->m_callbackHandle })
+                    removed.Add(new WeakReference(GCHandle.FromIntPtr((IntPtr)handle).Target));
+                AEWrapper.maeRemoveSubscription(sub, subscription->m_callbackHandle);
+                AEWrapper.maeRemoveBrowser(browser);
+            });
+            thread.Start();
+            thread.Join();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Assert.Equal(new[] { false, false, false }, removed.Select(w => w.IsAlive).ToArray());
         }
 
         [Fact]

@@ -23,6 +23,27 @@ namespace Tests
         }
 
         [Fact]
+        public void FailedInstallIsReportedAndWaitsForEnter()
+        {
+            Type type = Assembly.Load("InstallToolboxControls.VS2015").GetType("InstallToolboxControls.Program");
+            StringWriter output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                // An object that is no DTE: the install fails as it starts the IDE.
+                type.GetMethod("InstallControl", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(Activator.CreateInstance(type, true), new object[] { typeof(object), "2015", "OPCDA.NET Net4", "OpcDaNet.Net4.dll", 4 });
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("failed with exception", output.ToString());
+            Assert.True((bool)type.GetField("isError", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+        }
+
+        [Fact]
         public void MessageFilterRetriesOnlyABusyCallee()
         {
             Type type = Assembly.Load("InstallToolboxControls.VS2015").GetType("InstallToolboxControls.Program");

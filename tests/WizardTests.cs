@@ -185,14 +185,15 @@ namespace Tests
         [Fact]
         public void ProjectItemFinishedGeneratingUsesTheRegistryLocation()
         {
-            // The item's project is the solution's first project, reached through the DTE.
+            // The item's project is the second of the solution, not the first one.
             Action<IWizard, List<string>, Project> itemFinished = (w, calls, p) =>
             {
-                VsObject projects = new VsObject(typeof(Projects), "Projects", calls).Set("Item", p);
+                Project other = new VsObject(typeof(Project), "Other", new List<string>()).As<Project>();
+                VsObject projects = new VsObject(typeof(Projects), "Projects", calls).Set("Item", args => (int)args[0] == 1 ? other : p);
                 VsObject solution = new VsObject(typeof(Solution), "Solution", calls).Set("get_Projects", projects.As<Projects>());
                 _DTE dte = new VsObject(typeof(_DTE), "DTE", calls).Set("get_Solution", solution.As<Solution>()).As<_DTE>();
                 w.GetType().GetField("dte", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(w, dte);
-                w.ProjectItemFinishedGenerating(new VsObject(typeof(ProjectItem), "Item", calls).As<ProjectItem>());
+                w.ProjectItemFinishedGenerating(new VsObject(typeof(ProjectItem), "Item", calls).Set("get_ContainingProject", p).As<ProjectItem>());
             };
             foreach (string location in new[] { "/opt/opcda", "/opt/opcda\\" })
             {

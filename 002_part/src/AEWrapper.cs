@@ -26,7 +26,7 @@ public class AEWrapper
     }
 
     /// <summary>
-    /// Calls Remove on the plugin object; the GCHandle itself is not freed here.
+    /// Calls Remove on the plugin object, then frees the GCHandle made for it.
     /// </summary>
     public static void maeRemoveAEServer(int hndPlugin)
     {
@@ -34,6 +34,7 @@ public class AEWrapper
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)hndPlugin);
         APlugin = (NSPlugin.AlarmEventServer)gch.Target;
         APlugin.Remove();
+        gch.Free();
     }
 
     /// <summary>
@@ -69,6 +70,7 @@ public class AEWrapper
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)brwHandle);
         pAEBrowser = (NSPlugin.EventAreaBrowser)gch.Target;
         pAEBrowser.Remove();
+        gch.Free();
     }
 
     /// <summary>
@@ -173,8 +175,8 @@ public class AEWrapper
     }
 
     /// <summary>
-    /// Only the subscription is removed; callbackHnd is not used here, and neither GCHandle is
-    /// freed.
+    /// The subscription is removed, then the GCHandles of the subscription and of its
+    /// EventCallback (callbackHnd) are freed.
     /// </summary>
     public static void maeRemoveSubscription(int SubscrHnd, int callbackHnd)
     {
@@ -182,6 +184,8 @@ public class AEWrapper
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)SubscrHnd);
         pEvSubscr = (NSPlugin.EventSubscription)gch.Target;
         pEvSubscr.Remove();
+        gch.Free();
+        GCHandle.FromIntPtr((IntPtr)callbackHnd).Free();
     }
 
     /// <summary>

@@ -48,7 +48,6 @@ namespace InstallToolboxControls
             // Both paths are resolved beside the executable, not against the current directory.
             ctrlPath2 = directoryName + @"\" + fn2;
             ctrlPath4 = directoryName + @"\" + fn4;
-            bool isError = false;
             // Uninstall skips the file check, so a tab can be removed after the library file is
             // gone.
             if (doUninstall)
@@ -96,8 +95,10 @@ namespace InstallToolboxControls
                     ToolBoxTab tab;
                     DTE dte = (DTE)Activator.CreateInstance(type, true);
                     // Takes only the name part of a fresh temp file to build a unique folder for
-                    // the throwaway project.
-                    string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(Path.GetTempFileName());
+                    // the throwaway project; the file itself is not needed.
+                    string tempFileName = Path.GetTempFileName();
+                    File.Delete(tempFileName);
+                    string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(tempFileName);
                     string dirPath = string.Format("{0}{1}", Path.GetTempPath(), fileNameWithoutExtension);
                     Solution2 solution = dte.Solution as Solution2;
                     string projectTemplate = solution.GetProjectTemplate("WindowsApplication.zip", "CSharp");
@@ -124,8 +125,16 @@ namespace InstallToolboxControls
                     tab.Activate();
                     // Added items are checked against the throwaway project's target framework.
                     tab.ToolBoxItems.Add(ToolboxTabname, dllPath, vsToolBoxItemFormat.vsToolBoxItemFormatDotNETComponent);
-                    // Closed without saving; the project folder stays in the temp directory.
+                    // Closed without saving; the project folder is then deleted from the temp
+                    // directory.
                     dte.Solution.Close(false);
+                    try
+                    {
+                        Directory.Delete(dirPath, true);
+                    }
+                    catch (Exception)
+                    {
+                    }
                     try
                     {
                         tab = toolBox.ToolBoxTabs.Item(ToolboxTabname);
@@ -136,8 +145,10 @@ namespace InstallToolboxControls
                     Marshal.ReleaseComObject(dte);
                     Console.WriteLine("     Installed into Visual Studio " + vinfo);
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    Console.WriteLine("     Managing the toolbox failed with exception " + e.Message);
+                    isError = true;
                 }
             }
         }
@@ -226,6 +237,7 @@ namespace InstallToolboxControls
         }
 
         private static bool doUninstall = false;
+        private static bool isError = false;
         private static string fn2 = "OpcDaNet.dll";
         private static string fn4 = "OpcDaNet.Net4.dll";
         private static string ToolboxTabname2 = "OPCDA.NET Net2";

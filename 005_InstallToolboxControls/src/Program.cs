@@ -118,9 +118,11 @@ namespace InstallToolboxControls {
                 DTE dte = (DTE)Activator.CreateInstance(type, true);
 
                 // create a project
-                string tempSolutionName = Path.GetFileNameWithoutExtension(Path.GetTempFileName());
-                // The temp file name is reused only for its unique base name; the project goes
-                // into a folder of that name under the temp path.
+                string tempFileName = Path.GetTempFileName();
+                File.Delete(tempFileName);
+                string tempSolutionName = Path.GetFileNameWithoutExtension(tempFileName);
+                // The temp file name is reused only for its unique base name, and the file is
+                // deleted; the project goes into a folder of that name under the temp path.
                 string tempSolutionFile = String.Format("{0}{1}", Path.GetTempPath(), tempSolutionName);
 
                 Solution2 soln = dte.Solution as Solution2;
@@ -164,6 +166,13 @@ namespace InstallToolboxControls {
 
                 //close the project  ------------------------------------
                 dte.Solution.Close(false);
+                try
+                {
+                    Directory.Delete(tempSolutionFile, true);
+                }
+                catch (Exception)
+                {
+                }
 
                 // Re-reading the tab after the solution closes is the only check that it survived;
                 // a failure is reported but still prints the installed message.

@@ -235,7 +235,10 @@ namespace OPCDA.NET.Controls
          if (lvSets.SelectedItems.Count > 0)
          {
             ListViewItem lvi = lvSets.SelectedItems[0];
+            // The highlighted row is the one removed, so its index and the values shown go too.
+            lastSelectedSet = -1;
             lvSets.Items.Remove(lvi);
+            lvItems.Items.Clear();
             // The set is removed by reference through the Tag stored when its row was created.
             Collection.Remove(lvi.Tag);
          }

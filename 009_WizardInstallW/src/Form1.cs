@@ -150,6 +150,7 @@ namespace WizardInstallW
                             /// Report the failure of the template installation.
                             EventLog.WriteEntry("OPCDA.NET-UA Setup", @"Executing  devenv.com /installvstemplates failed");
                         }
+                        p.Dispose();
                     }
                 }
             }
@@ -195,13 +196,15 @@ namespace WizardInstallW
                     FileInfo strip = new FileInfo(s);
                     VS16versions.Add(strip.DirectoryName);
                 }
-                // The exit code is only checked if vswhere has already exited; otherwise no
-                // failure is logged.
+                // vswhere may close its output before it exits, so its exit is waited for before
+                // the exit code is checked.
+                output.WaitForExit();
                 if (output.HasExited && output.ExitCode != 0)
                 {
                     EventLog.WriteEntry("OPCDA.NET Setup",
                             @"Executing vswhere.exe failed with exit code  " + output.ExitCode.ToString());
                 }
+                output.Dispose();
                 if (VS16versions.Count == 0)
                 {
                     EventLog.WriteEntry("OPCDA.NET Setup",

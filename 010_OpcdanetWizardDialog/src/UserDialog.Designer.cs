@@ -38,7 +38,7 @@ namespace OpcdanetWizardDialog
             this.panel1 = new System.Windows.Forms.Panel();
             this.rbTree = new System.Windows.Forms.RadioButton();
             this.rbTreeList = new System.Windows.Forms.RadioButton();
-            this.rbTreeNodes = new System.Windows.Forms.CheckBox();
+            this.rbTreeNodes = new System.Windows.Forms.RadioButton();
             this.ckbBrowseItems = new System.Windows.Forms.CheckBox();
             this.panel2 = new System.Windows.Forms.Panel();
             this.rbUserPW = new System.Windows.Forms.RadioButton();
@@ -668,7 +668,7 @@ namespace OpcdanetWizardDialog
         private System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.RadioButton rbTree;
         private System.Windows.Forms.RadioButton rbTreeList;
-        private System.Windows.Forms.CheckBox rbTreeNodes;
+        private System.Windows.Forms.RadioButton rbTreeNodes;
         private System.Windows.Forms.CheckBox ckbBrowseItems;
         private System.Windows.Forms.Panel panel2;
         private System.Windows.Forms.RadioButton rbUserPW;

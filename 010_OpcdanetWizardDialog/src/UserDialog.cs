@@ -218,8 +218,7 @@ namespace OpcdanetWizardDialog
                 selBrowseItems = true;
                 selBrowseItemsTLV = rbTreeList.Checked;
                 selBrowseItemsTV = rbTree.Checked;
-                // rbTreeNodes is a CheckBox, so this flag can be true alongside one of the two
-                // tree views.
+                // rbTreeNodes is the third radio button of the panel, so only one view is chosen.
                 selBrowseItemsInMem = rbTreeNodes.Checked;
             }
 

@@ -146,7 +146,8 @@ namespace OpcdanetWizardDialog
                             break;
                         }
                     }
-                    TextReader template = new StreamReader(path);
+                    // The file is read whole, so no handle stays open if rendering throws.
+                    TextReader template = new StringReader(File.ReadAllText(path));
                     string CodePart = this.RenderTemplate(template);
                     // Dictionary.Add throws if the key already exists. The catch below then
                     // reports that through a message box instead of failing the wizard.
@@ -167,7 +168,7 @@ namespace OpcdanetWizardDialog
                             break;
                         }
                     }
-                    template = new StreamReader(path);
+                    template = new StringReader(File.ReadAllText(path));
                     CodePart = this.RenderTemplate(template);
                     replacementsDictionary.Add("$AllDesignerCode$", CodePart);
                     template.Close();
@@ -357,6 +358,7 @@ namespace OpcdanetWizardDialog
                 {
                     OpcdanetProLocation = location;
                 }
+                subkey.Close();
             }
 
             VSLangProj80.VSProject2 refs = (VSLangProj80.VSProject2) project.Object;
@@ -393,10 +395,9 @@ namespace OpcdanetWizardDialog
         void IWizard.ProjectItemFinishedGenerating(ProjectItem projectItem)
         {
             EnvDTE.Solution solution = DTE.Solution;
-            // Works on the first project of the solution, not on the project that owns
-            // projectItem. It repeats the same removal and reference steps for each generated
-            // item.
-            EnvDTE.Project prj = ((EnvDTE._Solution)solution).Projects.Item(1);
+            // Works on the project that owns projectItem. It repeats the same removal and
+            // reference steps for each generated item.
+            EnvDTE.Project prj = projectItem.ContainingProject;
 
             if (inputForm.selItemsFromXML == false)
             {
@@ -434,6 +435,7 @@ namespace OpcdanetWizardDialog
                 {
                     OpcdanetProLocation = location;
                 }
+                subkey.Close();
             }
 
             VSLangProj80.VSProject2 refs = (VSLangProj80.VSProject2)prj.Object;
