@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using ServiceManager;
 using Xunit;
 
@@ -143,6 +144,41 @@ namespace Tests
                 Assert.Equal("DiskAgent", ((TextBox)Field(dlg, "_tbServiceDisplayName")).Text);
                 Assert.Equal("Disk watcher", ((TextBox)Field(dlg, "_tbServiceDescription")).Text);
                 dlg.Close();
+            }
+        }
+
+        [Fact]
+        public void SelectedServiceShowsItsPathAndDescriptionFromTheActiveControlSet()
+        {
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey("System\\CurrentControlSet\\Services\\OpcToolsAgent"))
+            {
+                key.SetValue("ImagePath", "/opt/agents/OpcToolsAgent.exe");
+                key.SetValue("Description", "Copies tags");
+            }
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey("System\\ControlSet001\\Services\\OpcToolsAgent"))
+                key.SetValue("ImagePath", "/old/OpcToolsAgent.exe");
+            try
+            {
+                using (Mainfrm form = new Mainfrm())
+                {
+                    ListView list = (ListView)Field(form, "ServiceList");
+                    TextBox dir = (TextBox)Field(form, "tbSelServiceDir");
+                    TextBox description = (TextBox)Field(form, "tbSelSrvDescr");
+                    // With its window made, the list raises SelectedIndexChanged as a click would.
+                    Assert.NotEqual(IntPtr.Zero, list.Handle);
+                    list.Items.Add("OpcToolsAgent");
+                    list.Items.Add("OpcToolsMissing");
+                    list.Items[0].Selected = true;
+                    Assert.Equal("/opt/agents/OpcToolsAgent.exe|Copies tags", dir.Text + "|" + description.Text);
+                    // A service with no key in the active set shows empty boxes.
+                    list.Items[1].Selected = true;
+                    Assert.Equal("|", dir.Text + "|" + description.Text);
+                }
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree("System\\CurrentControlSet\\Services\\OpcToolsAgent");
+                Registry.LocalMachine.DeleteSubKeyTree("System\\ControlSet001\\Services\\OpcToolsAgent");
             }
         }
 

@@ -48,14 +48,14 @@ namespace ServiceManager
                     // Switches are matched after trimming. "/silent" must match exactly and is
                     // case-sensitive. "/description" is matched case-insensitively and its value
                     // starts at index 13, just past the 12-character switch and one separator:
-                    // "/description:Disk watcher" gives "Disk watcher". The switch therefore needs
-                    // at least one character after it. Any other non-switch argument ending in
+                    // "/description:Disk watcher" gives "Disk watcher"; with nothing after the
+                    // separator it is empty. Any other non-switch argument ending in
                     // ".exe" becomes the executable, and the last one wins.
                     arg = s.Trim();
                     if (arg == "/silent")
                         silent = true;
                     else if (arg.ToLower().StartsWith("/description"))
-                        serviceDescription = arg.Substring(13);
+                        serviceDescription = arg.Length > 13 ? arg.Substring(13) : "";
                     else if (!arg.StartsWith("/") & arg.ToLower().EndsWith(".exe"))
                         serviceExe = arg;
 
@@ -133,9 +133,9 @@ namespace ServiceManager
                 }
             }
             if (serviceName != null) {
-                // FindItemWithText matches the first item whose text begins with the name, so
-                // another service sharing that prefix can be selected instead.
-                ListViewItem li = ServiceList.FindItemWithText(serviceName);
+                // Only the item whose service name is the whole name matches, not one whose name
+                // or display name merely begins with it.
+                ListViewItem li = ServiceList.FindItemWithText(serviceName, false, 0, false);
                 if (li != null) {
                     ServiceList.TopItem = li;
                     li.Selected = true;
@@ -280,11 +280,15 @@ namespace ServiceManager
             RegistryKey reg;
             RegistryKey skey, skey2;
             reg = Registry.LocalMachine;
-            // Paths and descriptions are read from ControlSet001. A service with no key there
-            // leaves skey2 null, and the read below throws.
-            skey = reg.OpenSubKey("System").OpenSubKey("ControlSet001").OpenSubKey("Services");
+            // Paths and descriptions are read from the active control set. A service with no key
+            // there shows an empty box.
+            skey = reg.OpenSubKey("System\\CurrentControlSet\\Services");
             skey2 = skey.OpenSubKey(name);
+            skey.Close();
+            if (skey2 == null)
+                return "";
             text = Conversions.ToString(skey2.GetValue("ImagePath"));
+            skey2.Close();
             return text;
         }
         private string GetServiceDescription(string name)
@@ -293,9 +297,13 @@ namespace ServiceManager
             RegistryKey reg;
             RegistryKey skey, skey2;
             reg = Registry.LocalMachine;
-            skey = reg.OpenSubKey("System").OpenSubKey("ControlSet001").OpenSubKey("Services");
+            skey = reg.OpenSubKey("System\\CurrentControlSet\\Services");
             skey2 = skey.OpenSubKey(name);
+            skey.Close();
+            if (skey2 == null)
+                return "";
             text = Conversions.ToString(skey2.GetValue("Description"));
+            skey2.Close();
             // A missing Description value is shown as an empty box.
             if (text == null)
                 text = "";

@@ -589,27 +589,37 @@ namespace ServiceManager
                     {
                         string name = this.tbLogonName.Text.Trim();
                         // An account without a domain part gets the local machine name: "svc" on
-                        // machine HOST becomes "HOST\svc".
-                        if (name.IndexOf("\\") < 0){
+                        // machine HOST becomes "HOST\svc"; "svc@domain" is kept as it is.
+                        if (name.IndexOf("\\") < 0 && name.IndexOf("@") < 0){
                             name = Environment.MachineName + "\\" + name;
                         }
-                        num = ServiceManager.scm.InstallService(null, this.tbServicePath.Text, this.tbServiceName.Text, this.tbServiceDisplayName.Text, this.ckbStartAuto.Checked, name, this.tbLogonPassword.Text.Trim());
+                        num = ServiceManager.scm.InstallService(null, this.tbServicePath.Text, this.tbServiceName.Text, this.tbServiceDisplayName.Text, this.ckbStartAuto.Checked, name, this.tbLogonPassword.Text);
                     }
                     else
                     {
                         num = ServiceManager.scm.InstallService(null, this.tbServicePath.Text,this.tbServiceName.Text, this.tbServiceDisplayName.Text,this.ckbStartAuto.Checked);
                     }
-                    // A non-zero result is a Win32 error code. It is shown here whether or not
-                    // Silent is set; only the catch block checks Silent.
+                    // A non-zero result is a Win32 error code. Like an exception, it is shown only
+                    // when Silent is not set.
                     if (num != 0)
                     {
-                        MessageBox.Show(Win32Errors.GetText(num), "InstallService Win32 error");
+                        if (!this.Silent)
+                            MessageBox.Show(Win32Errors.GetText(num), "InstallService Win32 error");
                     }
                     else
                     {
                         // The description is written only after a successful install, since it
-                        // goes under the service's own key.
-                        this.SetServiceDescription(this.tbServiceName.Text, this.tbServiceDescription.Text);
+                        // goes under the service's own key. A failure there is not an install
+                        // failure: the service exists, so the dialog still ends with OK.
+                        try
+                        {
+                            this.SetServiceDescription(this.tbServiceName.Text, this.tbServiceDescription.Text);
+                        }
+                        catch (Exception ex)
+                        {
+                            if (!this.Silent)
+                                MessageBox.Show(ex.Message, "Change Service Description");
+                        }
                         this.DialogResult = System.Windows.Forms.DialogResult.OK;
                         // ServiceName stays null unless the install succeeded, so a caller can
                         // tell the outcome from it as well as from DialogResult.
@@ -633,20 +643,24 @@ namespace ServiceManager
         }
 
         /// <summary>
-        /// Writes the "Description" value under HKLM\System\ControlSet001\Services\&lt;name&gt;.
+        /// Writes the "Description" value under HKLM\System\CurrentControlSet\Services\&lt;name&gt;.
         /// Only the last key is opened for writing, which needs administrator rights. If any key on
         /// the path is missing, registryKey is null and SetValue throws. When called from
-        /// createTheService, that exception is caught and shown as an install exception.
+        /// createTheService, that exception is caught and shown as a description failure.
         /// </summary>
         public void SetServiceDescription(string name, string descr)
         {
             RegistryKey localMachine = Registry.LocalMachine;
             RegistryKey systemKey = localMachine.OpenSubKey("System");
-            RegistryKey controlSetKey = (systemKey != null) ? systemKey.OpenSubKey("ControlSet001") : null;
+            RegistryKey controlSetKey = (systemKey != null) ? systemKey.OpenSubKey("CurrentControlSet") : null;
             RegistryKey servicesKey = (controlSetKey != null) ? controlSetKey.OpenSubKey("Services") : null;
             // Opened writable because SetValue is called on this key.
             RegistryKey registryKey = (servicesKey != null) ? servicesKey.OpenSubKey(name, true): null;
             registryKey.SetValue("Description", descr);
+            registryKey.Close();
+            servicesKey.Close();
+            controlSetKey.Close();
+            systemKey.Close();
         }
 
         private void btnDone_Click(object sender, EventArgs e)

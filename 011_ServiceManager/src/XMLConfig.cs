@@ -14,21 +14,23 @@ namespace ServiceManager
 			// The Config type serializes only public fields; any new setting must be a public
 			// field with a public parameterless type.
 			XmlSerializer ser = new XmlSerializer(typeof(Config));
-			System.IO.TextWriter fs = new System.IO.StreamWriter(filePath);
-
-			ser.Serialize(fs, cfg);
-			fs.Close();
+			using (System.IO.TextWriter fs = new System.IO.StreamWriter(filePath))
+			{
+				ser.Serialize(fs, cfg);
+				fs.Close();
+			}
 		}
 
 		public static Config LoadXmlFile(string filePath)
 		{
 			Config cfg;
 			XmlSerializer ser = new XmlSerializer(typeof(Config));
-			// If deserialization throws, the reader is never closed and the file stays open.
-			System.IO.TextReader fs = new System.IO.StreamReader(filePath);
-
-			cfg = (Config)ser.Deserialize(fs);
-			fs.Close();
+			// The reader is closed even when deserialization throws.
+			using (System.IO.TextReader fs = new System.IO.StreamReader(filePath))
+			{
+				cfg = (Config)ser.Deserialize(fs);
+				fs.Close();
+			}
 
 			return cfg;
 		}
