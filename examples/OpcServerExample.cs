@@ -6,7 +6,7 @@ using NSPlugin;
 namespace Examples
 {
     /// <summary>
-    /// Does the native OPC server's part for the bridge of 002_part: calls AppWrapper's and
+    /// Does the native OPC server's part for the bridge of AppWrapper: calls AppWrapper's and
     /// AEWrapper's statics with native buffers and prints what the plug-in answers.
     /// </summary>
     internal static unsafe class OpcServerExample

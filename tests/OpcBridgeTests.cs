@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The bridge of 002_part through AppWrapper's and AEWrapper's statics, with native buffers
+    /// The bridge of AppWrapper through AppWrapper's and AEWrapper's statics, with native buffers
     /// as the native server passes them, on the stand-in plug-in.
     /// </summary>
     public unsafe class OpcBridgeTests

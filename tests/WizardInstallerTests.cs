@@ -147,7 +147,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// 009 looks for vswhere.exe beside its process's main module, under Mono the mono binary:
+        /// The VS2019 installer looks for vswhere.exe beside its process's main module, under Mono the mono binary:
         /// a copy of it in the run's own folder makes that folder the one searched.
         /// </summary>
         private string Vs2019Mono(string vswhereOutput)

@@ -1,4 +1,4 @@
-// Stand-in for the .NET plug-in of an OPC server built with the bridge of 002_part. The plug-in is
+// Stand-in for the .NET plug-in of an OPC server built with the bridge of AppWrapper. The plug-in is
 // written by whoever builds such a server, and none can be had here. This one holds exactly what
 // the bridge calls and does the plug-in's work on a small tree held in memory: DA branches and
 // items, AE areas with their sources and conditions. Every call is recorded in AppPlugin.Calls.

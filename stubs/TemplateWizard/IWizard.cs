@@ -1,6 +1,6 @@
 // Stand-in for Visual Studio's Microsoft.VisualStudio.TemplateWizard interface: Visual Studio is
 // the host that creates a template wizard and calls these members, and no package served here
-// holds them. Only what the wizard of 010_OpcdanetWizardDialog implements and its example passes.
+// holds them. Only what the wizard of OpcdanetWizardDialog implements and its example passes.
 using System.Collections.Generic;
 using EnvDTE;
 
