@@ -12,8 +12,7 @@ public class AEWrapper
     /// </summary>
     public static int maeCreateAEServer()
     {
-        NSPlugin.AlarmEventServer APlugin = null;
-        APlugin = AppWrapper.m_drv.CreateEventServer();
+        NSPlugin.AlarmEventServer APlugin = AppWrapper.m_drv.CreateEventServer();
         int handle = 0;
 
         if (APlugin != null)
@@ -30,9 +29,8 @@ public class AEWrapper
     /// </summary>
     public static void maeRemoveAEServer(int hndPlugin)
     {
-        NSPlugin.AlarmEventServer APlugin = null;
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)hndPlugin);
-        APlugin = (NSPlugin.AlarmEventServer)gch.Target;
+        NSPlugin.AlarmEventServer APlugin = (NSPlugin.AlarmEventServer)gch.Target;
         APlugin.Remove();
         gch.Free();
     }
@@ -46,13 +44,10 @@ public class AEWrapper
         NSPlugin.EventAreaBrowser pAEBrowser = null;
         NSPlugin.AlarmEventServer APlugin = null;
 
-        pAEBrowser = null;
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)hndPlugin);
         APlugin = (NSPlugin.AlarmEventServer)gch.Target;
         *brwHandle = 0;
-        iRetVal = 0;
 
-        pAEBrowser = null;
         iRetVal = APlugin.CreateEventAreaBrowser(ref pAEBrowser);
         if (iRetVal == 0)
         {
@@ -66,9 +61,8 @@ public class AEWrapper
 
     public static void maeRemoveBrowser(int brwHandle)
     {
-        NSPlugin.EventAreaBrowser pAEBrowser = null;
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)brwHandle);
-        pAEBrowser = (NSPlugin.EventAreaBrowser)gch.Target;
+        NSPlugin.EventAreaBrowser pAEBrowser = (NSPlugin.EventAreaBrowser)gch.Target;
         pAEBrowser.Remove();
         gch.Free();
     }
@@ -81,12 +75,10 @@ public class AEWrapper
     {
         NSPlugin.EventAreaBrowser pAEBrowser = null;
         int iRetVal;
-        int direction;
 
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)BrowserHnd);
         pAEBrowser = (NSPlugin.EventAreaBrowser)gch.Target;
-        direction = (int)dwBrowseDirection;
-        iRetVal = pAEBrowser.ChangeBrowsePosition((NSPlugin.OPCBROWSEDIRECTION)direction, new string(szString));
+        iRetVal = pAEBrowser.ChangeBrowsePosition((NSPlugin.OPCBROWSEDIRECTION)dwBrowseDirection, new string(szString));
         return iRetVal;
     }
 
@@ -96,17 +88,15 @@ public class AEWrapper
         string areaName = null;
         NSPlugin.EventAreaBrowser pAEBrowser = null;
 
-        areaName = null;
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)BrowserHnd);
         pAEBrowser = (NSPlugin.EventAreaBrowser)gch.Target;
-        areaName = null;
         iRetVal = pAEBrowser.GetQualifiedAreaName(new string(szAreaName), ref areaName);
         if (iRetVal == 0)
         {
             // The result is only allocated on success, in COM task memory, and the caller must
             // free it with CoTaskMemFree. On failure the out pointer is left as it was.
-            IntPtr tmp = (IntPtr)Marshal.StringToCoTaskMemAuto(areaName);
-            *pszQualifiedAreaName = (char*)tmp.ToPointer();
+            IntPtr areaNamePtr = Marshal.StringToCoTaskMemAuto(areaName);
+            *pszQualifiedAreaName = (char*)areaNamePtr.ToPointer();
         }
 
         return iRetVal;
@@ -118,15 +108,13 @@ public class AEWrapper
         string sourceName = null;
         NSPlugin.EventAreaBrowser pAEBrowser = null;
 
-        sourceName = null;
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)BrowserHnd);
         pAEBrowser = (NSPlugin.EventAreaBrowser)gch.Target;
-        sourceName = null;
         iRetVal = pAEBrowser.GetQualifiedSourceName(new string(szSourceName), ref sourceName);
         if (iRetVal == 0)
         {
-            IntPtr tmp = (IntPtr)Marshal.StringToCoTaskMemAuto(sourceName);
-            *pszQualifiedSourceName = (char*)tmp.ToPointer();
+            IntPtr sourceNamePtr = Marshal.StringToCoTaskMemAuto(sourceName);
+            *pszQualifiedSourceName = (char*)sourceNamePtr.ToPointer();
         }
 
         return iRetVal;
@@ -144,11 +132,9 @@ public class AEWrapper
         bool active;
         EventCallback eventCall = null;
         NSPlugin.AlarmEventServer APlugin = null;
-        int bufTime2 = 0;
-        int maxSize2 = 0;
+        int revisedBufferTime = 0;
+        int revisedMaxSize = 0;
 
-        pEvSubscr = null;
-        eventCall = null;
         if (bActive != 0)
             active = true;
         else
@@ -156,19 +142,18 @@ public class AEWrapper
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)hndPlugin);
         APlugin = (NSPlugin.AlarmEventServer)gch.Target;
         *subscrHandle = 0;
-        pEvSubscr = null;
         // Buffer time, max size and client handle are cast from uint to int, so values above
         // int.MaxValue reach the plugin as negative numbers.
-        iRetVal = APlugin.CreateEventSubscription(active, (int)dwBufferTime, (int)dwMaxSize, (int)hClientSubscription, ref bufTime2, ref maxSize2, ref pEvSubscr);
+        iRetVal = APlugin.CreateEventSubscription(active, (int)dwBufferTime, (int)dwMaxSize, (int)hClientSubscription, ref revisedBufferTime, ref revisedMaxSize, ref pEvSubscr);
         if (iRetVal >= 0)
         {
-            *pdwRevisedBufferTime = (uint)bufTime2;
-            *pdwRevisedMaxSize = (uint)maxSize2;
-            IntPtr ip2 = (IntPtr)GCHandle.Alloc(pEvSubscr);
-            *subscrHandle = (int)ip2;
+            *pdwRevisedBufferTime = (uint)revisedBufferTime;
+            *pdwRevisedMaxSize = (uint)revisedMaxSize;
+            IntPtr subscrPtr = (IntPtr)GCHandle.Alloc(pEvSubscr);
+            *subscrHandle = (int)subscrPtr;
             eventCall = new EventCallback(pEvSubscr, subscr);
-            IntPtr ip3 = (IntPtr)GCHandle.Alloc(eventCall);
-            *(int*)((byte*)subscr + 80) = (int)ip3;
+            IntPtr callbackPtr = (IntPtr)GCHandle.Alloc(eventCall);
+            subscr->m_callbackHandle = (int)callbackPtr;
         }
 
         return iRetVal;
@@ -180,9 +165,8 @@ public class AEWrapper
     /// </summary>
     public static void maeRemoveSubscription(int SubscrHnd, int callbackHnd)
     {
-        NSPlugin.EventSubscription pEvSubscr = null;
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)SubscrHnd);
-        pEvSubscr = (NSPlugin.EventSubscription)gch.Target;
+        NSPlugin.EventSubscription pEvSubscr = (NSPlugin.EventSubscription)gch.Target;
         pEvSubscr.Remove();
         gch.Free();
         GCHandle.FromIntPtr((IntPtr)callbackHnd).Free();
@@ -202,9 +186,6 @@ public class AEWrapper
         int[] categories = null;
         string[] areas = null;
         NSPlugin.EventSubscription pEvSubscr = null;
-        categories = null;
-        areas = null;
-        sources = null;
         int retVal;
 
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)SubscrHnd);
@@ -230,7 +211,6 @@ public class AEWrapper
         uint j;
         int [] attribIDs = null;
         NSPlugin.EventSubscription pEvSubscr = null;
-        attribIDs = null;
         int retVal;
 
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)SubscrHnd);
@@ -294,7 +274,6 @@ public class AEWrapper
     {
         NSPlugin.EventSubscription pEvSubscr = null;
         int iRetVal;
-        bool tmpActive;
         bool bActive;
         bool hasActive;
         int dwBufferTime;
@@ -306,7 +285,6 @@ public class AEWrapper
 
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)SubscrHnd);
         pEvSubscr = (NSPlugin.EventSubscription)gch.Target;
-        tmpActive = false;
         hasActive = false;
         hasBufferTime = false;
         hasMaxSize = false;
@@ -317,11 +295,7 @@ public class AEWrapper
         // was supplied.
         if (pbActive != null)
         {
-            if (*pbActive != 0)
-                tmpActive = true;
-            else
-                tmpActive = false;
-            bActive = tmpActive;
+            bActive = *pbActive != 0;
             hasActive = true;
         }
         if (pdwBufferTime != null)
@@ -388,7 +362,6 @@ public class AEWrapper
         string[] areas = null;
         int iRetVal;
         NSPlugin.AlarmEventServer APlugin = null;
-        areas = null;
 
         // An empty list or null pointer is rejected with -2147024809 before the plugin is called;
         // the same check guards the other enable and disable methods.
@@ -411,7 +384,6 @@ public class AEWrapper
         string[] sources = null;
         NSPlugin.AlarmEventServer APlugin = null;
         int iRetVal;
-        sources = null;
 
         if (((dwNumSources == 0) || (pszSources == null)))
             return -2147024809;
@@ -432,7 +404,6 @@ public class AEWrapper
         string[] areas = null;
         int iRetVal;
         NSPlugin.AlarmEventServer APlugin = null;
-        areas = null;
 
         if (((dwNumAreas == 0) || (pszAreas == null)))
             return -2147024809;
@@ -453,7 +424,6 @@ public class AEWrapper
         string[] sources = null;
         NSPlugin.AlarmEventServer APlugin = null;
         int iRetVal;
-        sources = null;
 
         if (((dwNumSources == 0) || (pszSources == null)))
             return -2147024809;
@@ -476,13 +446,10 @@ internal partial class EventCallback
 
     public unsafe EventCallback(NSPlugin.EventSubscription plg, COpcEventSubscription* ownerSubscription)
     {
-        CoInitForThread Cti = null;
-        OnEvent OEv = null;
-
         m_ownerSubscription = ownerSubscription;
         m_Plugin = plg;
-        Cti = new CoInitForThread(this.mCoInitForThread);
-        OEv = new OnEvent(this.mOnEvent);
+        CoInitForThread Cti = new CoInitForThread(this.mCoInitForThread);
+        OnEvent OEv = new OnEvent(this.mOnEvent);
         plg.DefineCallbacks(Cti, OEv);
     }
 

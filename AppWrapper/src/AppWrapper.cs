@@ -30,8 +30,7 @@ public partial class AppWrapper
     /// </summary>
     public static void createDlg2(AppCallback ci)
     {
-        GetServerInstanceInfo delg = null;
-        delg = new GetServerInstanceInfo(ci.mGetServerInstanceInfo);
+        GetServerInstanceInfo delg = new GetServerInstanceInfo(ci.mGetServerInstanceInfo);
         ((NSPlugin.GenericServer)m_drv).DefineCallbacks2(delg);
     }
 
@@ -68,8 +67,7 @@ public partial class AppWrapper
 
     public static unsafe int mciLogEvent(int type, char* txt)
     {
-        int ret = hlpLogEvent(type, txt);
-        return ret;
+        return hlpLogEvent(type, txt);
     }
 
     /// <summary>
@@ -92,16 +90,14 @@ public partial class AppWrapper
     public static unsafe int mciRefreshItems(int numItems, int* appHandles)
     {
         int i;
-        int[] mgHandles = null;
+        int[] mgHandles = new int[numItems];
 
-        mgHandles = new int[numItems];
         for (i = 0; i < numItems; i++)
         {
             mgHandles[i] = appHandles[i];
         }
 
-        int ret = m_drv.RefreshItems(mgHandles);
-        return ret;
+        return m_drv.RefreshItems(mgHandles);
     }
 
     public static unsafe int mciGetPropertyValue(uint ItemHandle, uint PropID, tagVARIANT* Value)
@@ -109,7 +105,6 @@ public partial class AppWrapper
         int iRetVal = 0;
         object propValue = null;
 
-        propValue = null;
         // The plugin result is returned as is whenever it is negative or no value was produced.
         int iPlgRetVal = m_drv.GetPropertyValue((int)ItemHandle, (int)PropID, ref propValue);
         if (iPlgRetVal >= 0)
@@ -118,11 +113,11 @@ public partial class AppWrapper
             {
                 // Only the local pointer is cleared here, so the caller's VARIANT is left
                 // untouched when the plugin gives no value.
-                Value = (tagVARIANT*)0;
+                Value = null;
             }
             else
             {
-                System.IntPtr pv = new System.IntPtr((void*)Value);
+                IntPtr pv = new IntPtr(Value);
                 Marshal.GetNativeVariantForObject(propValue, pv);
 
                 // After the value is written, property 4 has the first two bytes of the VARIANT
@@ -132,7 +127,7 @@ public partial class AppWrapper
                 	case 1:
                         return iRetVal;
                 	case 4:
-                        *(short*)Value = 64;
+                        Value->vt = 64;
                 		return iRetVal;
                 }
             }
@@ -147,9 +142,7 @@ public partial class AppWrapper
     /// </summary>
     public static unsafe char* mciLookupItemID(int clientAppHnd, char* FullItemId, int propertyID)
     {
-        string str = null;
-
-        str = m_drv.LookupItemID(clientAppHnd, new string(FullItemId), propertyID);
+        string str = m_drv.LookupItemID(clientAppHnd, new string(FullItemId), propertyID);
         IntPtr RetString = Marshal.StringToHGlobalAuto(str);
 
         return (char*)RetString.ToPointer();
@@ -161,7 +154,6 @@ public partial class AppWrapper
         int iRetVal;
         string fullID = null;
 
-        fullID = null;
         // A null branch is passed to the plugin as an empty string rather than null.
         if (Module1.COpcStringIsNull(currentBranch))
         {
@@ -174,8 +166,8 @@ public partial class AppWrapper
 
         // The full ID is copied to HGlobal memory even when the plugin fails, and ownership of it
         // goes to the caller.
-        IntPtr sss = Marshal.StringToHGlobalAuto(fullID);
-        *szItemID = (char*)sss.ToPointer();
+        IntPtr fullIDPtr = Marshal.StringToHGlobalAuto(fullID);
+        *szItemID = (char*)fullIDPtr.ToPointer();
         
         return iRetVal;
     }
@@ -194,17 +186,12 @@ public partial class AppWrapper
         int iPlgRetVal;
         BrowseNodeInfo browNodeInfo = null;
         int iRetVal;
-        string continuationPoint = null;
         int n = 0;
         BrowseNodeInfo[] nodeInfoArr = null;
 
-        continuationPoint = null;
-        browNodeInfo = null;
-        nodeInfoArr = null;
-
         // The incoming continuation point must be a valid string pointer, because it is read
         // before the plugin call.
-        continuationPoint = new string(*ContPoint);
+        string continuationPoint = new string(*ContPoint);
 
         iPlgRetVal = m_drv.Browse(new string(cPath), (int)dwMaxElements, (int)dwFilter, new string(cNameFilter), new string(VendorFilter), ref continuationPoint, ref n, ref nodeInfoArr);
         *pdwCount = (uint)n;
@@ -214,21 +201,21 @@ public partial class AppWrapper
         }
         else
         {
-            IntPtr sss2 = Marshal.StringToHGlobalAuto(continuationPoint);
-            *ContPoint = (char*)sss2.ToPointer();
+            IntPtr contPointPtr = Marshal.StringToHGlobalAuto(continuationPoint);
+            *ContPoint = (char*)contPointPtr.ToPointer();
             // Each browse element takes 32 bytes; for example, 3 elements allocate and zero 96
             // bytes. Zeroing leaves unwritten fields empty.
-            tagOPCBROWSEELEMENT* pBrowseTmp = (tagOPCBROWSEELEMENT*)Module1.OpcAlloc((uint)(n * 32));
-            Module1.memset((void*)pBrowseTmp, 0, (uint)(n * 32));
+            tagOPCBROWSEELEMENT* pBrowseTmp = (tagOPCBROWSEELEMENT*)Module1.OpcAlloc((uint)(n * sizeof(tagOPCBROWSEELEMENT)));
+            Module1.memset(pBrowseTmp, 0, (uint)(n * sizeof(tagOPCBROWSEELEMENT)));
             *ppBrowseElements = pBrowseTmp;
             for (i = 0; i < n; i++)
             {
-                browNodeInfo = (BrowseNodeInfo)nodeInfoArr[i];
-                *(int*)((byte*)pBrowseTmp + i * 32 + 8) = (int)browNodeInfo.Flags;
-                IntPtr sss3 = Marshal.StringToHGlobalAuto(browNodeInfo.Name);
-                *(int*)((byte*)pBrowseTmp + i * 32 + 0) = (int)sss3;
-                IntPtr sss4 = Marshal.StringToHGlobalAuto(browNodeInfo.ItemID);
-                *(int*)((byte*)pBrowseTmp + i * 32 + 4) = (int)sss4;
+                browNodeInfo = nodeInfoArr[i];
+                pBrowseTmp[i].dwFlagValue = (int)browNodeInfo.Flags;
+                IntPtr namePtr = Marshal.StringToHGlobalAuto(browNodeInfo.Name);
+                pBrowseTmp[i].szName = (int)namePtr;
+                IntPtr itemIDPtr = Marshal.StringToHGlobalAuto(browNodeInfo.ItemID);
+                pBrowseTmp[i].szItemID = (int)itemIDPtr;
             }
             iRetVal = iPlgRetVal;
         }
