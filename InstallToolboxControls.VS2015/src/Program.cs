@@ -106,7 +106,7 @@ namespace InstallToolboxControls
                     // must be open before items are added.
                     solution.AddFromTemplate(projectTemplate, dirPath, "dummyproj", false);
                     this.setFrameworkVersion(solution, tfw);
-                    ToolBox toolBox = (ToolBox)dte.Windows.Item("{B1E99781-AB81-11D0-B683-00AA00A3EE26}").Object;
+                    ToolBox toolBox = (ToolBox)dte.Windows.Item(EnvDTE.Constants.vsWindowKindToolbox).Object;
                     try
                     {
                         // Deletes an existing tab first so reinstalling never leaves a duplicate
@@ -222,7 +222,7 @@ namespace InstallToolboxControls
                 try
                 {
                     DTE dte = (DTE)Activator.CreateInstance(type, true);
-                    ToolBox toolBox = (ToolBox)dte.Windows.Item("{B1E99781-AB81-11D0-B683-00AA00A3EE26}").Object;
+                    ToolBox toolBox = (ToolBox)dte.Windows.Item(EnvDTE.Constants.vsWindowKindToolbox).Object;
                     // Throws when the tab does not exist; the catch then skips the success line.
                     ToolBoxTab tab = toolBox.ToolBoxTabs.Item(ToolboxTabname);
                     tab.Activate();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using Process = System.Diagnostics.Process;
 using System.IO;
-using System.Reflection.Emit;
 using System.Runtime.InteropServices;
 using EnvDTE;
 using EnvDTE80;
@@ -281,7 +280,7 @@ namespace InstallToolboxControls {
                 // target framework can reload it and leave the earlier object stale.
                 p.Properties.Item("TargetFrameworkMoniker").Value = fwName;
                 test = p.Properties.Item("TargetFramework").Value;
-                test = (string)(object)p.Properties.Item("TargetFrameworkMoniker").Value;
+                test = (string)p.Properties.Item("TargetFrameworkMoniker").Value;
             }
         }
 
