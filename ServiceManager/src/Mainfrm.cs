@@ -4,7 +4,6 @@ using System.Collections;
 using System.Threading;
 using System.Windows.Forms;
 using System.ServiceProcess;
-using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.Win32;
 
@@ -26,14 +25,14 @@ namespace ServiceManager
 
         public Mainfrm()
         {
-            Load += new EventHandler(Form1_Load);
+            Load += new EventHandler(Mainfrm_Load);
             CurrCfg = null;
             CurrTag = null;
             TagDefs = new ArrayList();
             InitializeComponent();
         }
 
-        private void Form1_Load(object sender, System.EventArgs e)
+        private void Mainfrm_Load(object sender, System.EventArgs e)
         {
             MyDir = Directory.GetCurrentDirectory() + "\\";
             if (ServiceManager.My.MyProject.Application.CommandLineArgs.Count == 0) {
@@ -122,8 +121,8 @@ namespace ServiceManager
             foreach (ServiceController service in services) {
                 // An empty filter lists everything. Otherwise the service name, not the display
                 // name, must start with the filter text, ignoring case.
-                if ((Operators.CompareString(tbNameFilter.Text, "", false) == 0) | service.ServiceName.ToLower().StartsWith(tbNameFilter.Text.ToLower())) {
-                    item = new ListViewItem(service.ServiceName.ToString());
+                if ((tbNameFilter.Text == "") | service.ServiceName.ToLower().StartsWith(tbNameFilter.Text.ToLower())) {
+                    item = new ListViewItem(service.ServiceName);
                     // The controller is kept on the item so the uninstall check can read its
                     // status.
                     item.Tag = service;

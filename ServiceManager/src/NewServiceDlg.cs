@@ -526,7 +526,7 @@ namespace ServiceManager
                 // Drops the last four characters, assuming a ".exe" extension: "Agent.exe" gives
                 // "Agent". A file name shorter than four characters makes Substring throw, and
                 // this handler has no try block.
-                this.tbServiceName.Text   = fileInfo.Name.Substring(0, checked(fileInfo.Name.Length - 4));
+                this.tbServiceName.Text   = fileInfo.Name.Substring(0, fileInfo.Name.Length - 4);
                 this.tbServiceDisplayName.Text = this.tbServiceName.Text;
                 // In silent mode the service is created and the form closed as soon as it loads.
                 // ServiceExe and Silent must be set before the form is shown, because Load reads
@@ -582,7 +582,7 @@ namespace ServiceManager
                     {
                         this.tbServiceDescription.Text = this.tbServiceName.Text;
                     }
-                    int num;
+                    int rc;
                     // Both fields must be non-empty to run under an account. If only one is
                     // filled, the overload without account and password is used.
                     if (this.tbLogonName.Text.Length > 0 && this.tbLogonPassword.Text.Length > 0)
@@ -593,18 +593,18 @@ namespace ServiceManager
                         if (name.IndexOf("\\") < 0 && name.IndexOf("@") < 0){
                             name = Environment.MachineName + "\\" + name;
                         }
-                        num = ServiceManager.scm.InstallService(null, this.tbServicePath.Text, this.tbServiceName.Text, this.tbServiceDisplayName.Text, this.ckbStartAuto.Checked, name, this.tbLogonPassword.Text);
+                        rc = ServiceManager.scm.InstallService(null, this.tbServicePath.Text, this.tbServiceName.Text, this.tbServiceDisplayName.Text, this.ckbStartAuto.Checked, name, this.tbLogonPassword.Text);
                     }
                     else
                     {
-                        num = ServiceManager.scm.InstallService(null, this.tbServicePath.Text,this.tbServiceName.Text, this.tbServiceDisplayName.Text,this.ckbStartAuto.Checked);
+                        rc = ServiceManager.scm.InstallService(null, this.tbServicePath.Text,this.tbServiceName.Text, this.tbServiceDisplayName.Text,this.ckbStartAuto.Checked);
                     }
                     // A non-zero result is a Win32 error code. Like an exception, it is shown only
                     // when Silent is not set.
-                    if (num != 0)
+                    if (rc != 0)
                     {
                         if (!this.Silent)
-                            MessageBox.Show(Win32Errors.GetText(num), "InstallService Win32 error");
+                            MessageBox.Show(Win32Errors.GetText(rc), "InstallService Win32 error");
                     }
                     else
                     {
@@ -633,10 +633,9 @@ namespace ServiceManager
                 // Records the exception in the Visual Basic Err state and clears it again after
                 // handling.
                 ProjectData.SetProjectError(ex);
-                Exception ex2 = ex;
                 if (!this.Silent)
                 {
-                    MessageBox.Show(ex2.Message, "InstallService Exception");
+                    MessageBox.Show(ex.Message, "InstallService Exception");
                 }
                 ProjectData.ClearProjectError();
             }
