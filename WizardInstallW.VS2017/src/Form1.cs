@@ -70,11 +70,11 @@ namespace WizardInstallW
             string curFile ="";
             try
             {                
-                string S = Application.ExecutablePath;
-                int ind = S.LastIndexOf('\\');
+                string exePath = Application.ExecutablePath;
+                int index = exePath.LastIndexOf('\\');
                 // Keeps the trailing backslash, so "C:\Setup\inst.exe" gives "C:\Setup\" and file
                 // names can be appended directly.
-                ownDir = S.Substring(0, ind+1);
+                ownDir = exePath.Substring(0, index+1);
                 EventLog.WriteEntry("Melbenor", "Wizard extension installer started in " + ownDir, EventLogEntryType.Information);
             
                 //look for VS directories
@@ -99,22 +99,22 @@ namespace WizardInstallW
                             // Set before the copy so the catch can name the file that failed; any
                             // failure stops all remaining copies and folders.
                             curFile = fileName;
-                            int J= fileName.LastIndexOf("\\");
-                            string file2 = fileName.Substring(J+1);
+                            int lastSlash = fileName.LastIndexOf("\\");
+                            string baseName = fileName.Substring(lastSlash+1);
                             // Overwrites existing copies, so running the installer again replaces
                             // them.
-                            File.Copy(fileName, destination + file2, true);
+                            File.Copy(fileName, destination + baseName, true);
                             EventLog.WriteEntry("Melbenor", "Setup copied the wizard extension " + curFile + " into folder " + destination, EventLogEntryType.Information);
                         }
                                             
                         ProcessStartInfo psi = new ProcessStartInfo(dir + @"Common7\IDE\devenv.com", "/installvstemplates");
-                        Process p2 = Process.Start(psi);
+                        Process p = Process.Start(psi);
                         // Waits at most five seconds; if devenv is still running, no failure is
                         // logged and the loop moves on while it keeps running.
-                        p2.WaitForExit(5000);
+                        p.WaitForExit(5000);
                         // ExitCode can only be read after the process has exited, so HasExited
                         // must be checked first.
-                        if (p2.HasExited && p2.ExitCode != 0)
+                        if (p.HasExited && p.ExitCode != 0)
                         {
                             EventLog.WriteEntry("OPCDA.NET Setup", "Executing  devenv.com /installvstemplates failed");
                         }                    
@@ -127,7 +127,6 @@ namespace WizardInstallW
             }
             // Called from Load, so the form closes before it is ever shown.
             Application.Exit();           
-            return;
         }
         
 
@@ -137,13 +136,13 @@ namespace WizardInstallW
             {
                 string versionandpath = null;
                 //look under HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\VisualStudio\SxS\VS7
-                Microsoft.Win32.RegistryKey LM = Microsoft.Win32.Registry.LocalMachine;
-                Microsoft.Win32.RegistryKey S1 = LM.OpenSubKey("SOFTWARE");
+                Microsoft.Win32.RegistryKey localMachine = Microsoft.Win32.Registry.LocalMachine;
+                Microsoft.Win32.RegistryKey software = localMachine.OpenSubKey("SOFTWARE");
                 // OpenSubKey returns null for a missing key; the next call would then throw and be
                 // logged by the catch below.
-                Microsoft.Win32.RegistryKey M = S1.OpenSubKey("Microsoft");
+                Microsoft.Win32.RegistryKey microsoft = software.OpenSubKey("Microsoft");
                 
-                vs = M.OpenSubKey(@"VisualStudio\\" + @"SxS\VS7");
+                vs = microsoft.OpenSubKey(@"VisualStudio\\" + @"SxS\VS7");
                 if (vs != null)
                 {
                     // The value is used as the install folder and "Common7\..." is appended with
@@ -157,11 +156,11 @@ namespace WizardInstallW
                 //check for 64 bit window machines
                 if (versionandpath == null)
                 {                   
-                    Microsoft.Win32.RegistryKey W = S1.OpenSubKey("Wow6432Node");
-                    if (W != null)
+                    Microsoft.Win32.RegistryKey wow = software.OpenSubKey("Wow6432Node");
+                    if (wow != null)
                     {                       
-                        Microsoft.Win32.RegistryKey M2 = W.OpenSubKey("Microsoft");
-                        vs = M2.OpenSubKey(@"VisualStudio\\" + @"SxS\VS7");
+                        Microsoft.Win32.RegistryKey microsoft2 = wow.OpenSubKey("Microsoft");
+                        vs = microsoft2.OpenSubKey(@"VisualStudio\\" + @"SxS\VS7");
                         if (vs != null)
                         {
                             versionandpath = (string)vs.GetValue("15.0");
@@ -175,7 +174,7 @@ namespace WizardInstallW
 
                 if (VS15versions.Count == 0)
                 {
-                    if (verbose == true)
+                    if (verbose)
                     {
                         EventLog.WriteEntry("Melbenor", "Visual Studio 2017 not found");
                     }

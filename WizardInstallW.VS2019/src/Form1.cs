@@ -130,9 +130,9 @@ namespace WizardInstallW
                             // stays empty if the failure happens before any copy.
                             file = sFile;
                             int lastslash = sFile.LastIndexOf(@"\");
-                            string filsStrip = sFile.Substring(lastslash + 1);
+                            string fileName = sFile.Substring(lastslash + 1);
                             // Overwriting lets a rerun replace libraries copied earlier.
-                            File.Copy(sFile, public_assemblies + filsStrip, true); // true == overwrite existing file at destination
+                            File.Copy(sFile, public_assemblies + fileName, true); // true == overwrite existing file at destination
 
                             EventLog.WriteEntry("OPCDA.NET-UA", "Setup copied the wizard extension " + file + " into folder " + public_assemblies,
                                     EventLogEntryType.Information);
@@ -185,26 +185,26 @@ namespace WizardInstallW
                 psi.UseShellExecute = false;
                 psi.RedirectStandardOutput = true;
                 psi.CreateNoWindow = false;
-                Process output = Process.Start(psi);
+                Process vswhere = Process.Start(psi);
                 // Reading output until the stream ends keeps vswhere from blocking on a full pipe
                 // before it can exit.
-                while (!output.StandardOutput.EndOfStream)
+                while (!vswhere.StandardOutput.EndOfStream)
                 {
                     /// The returned product path includes a filename at the end; strip it off.
-                    string s = output.StandardOutput.ReadLine();
+                    string s = vswhere.StandardOutput.ReadLine();
                     // For example, "C:\X\devenv.exe" yields "C:\X".
                     FileInfo strip = new FileInfo(s);
                     VS16versions.Add(strip.DirectoryName);
                 }
                 // vswhere may close its output before it exits, so its exit is waited for before
                 // the exit code is checked.
-                output.WaitForExit();
-                if (output.HasExited && output.ExitCode != 0)
+                vswhere.WaitForExit();
+                if (vswhere.HasExited && vswhere.ExitCode != 0)
                 {
                     EventLog.WriteEntry("OPCDA.NET Setup",
-                            @"Executing vswhere.exe failed with exit code  " + output.ExitCode.ToString());
+                            @"Executing vswhere.exe failed with exit code  " + vswhere.ExitCode.ToString());
                 }
-                output.Dispose();
+                vswhere.Dispose();
                 if (VS16versions.Count == 0)
                 {
                     EventLog.WriteEntry("OPCDA.NET Setup",
