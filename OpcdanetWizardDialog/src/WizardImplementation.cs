@@ -137,9 +137,9 @@ namespace OpcdanetWizardDialog
                     {
                         if (f.EndsWith(".vstemplate"))
                         {
-                            string a = System.IO.File.ReadAllText(f);
-                            int projectType = a.IndexOf("<ProjectType>");
-                            if (projectType > 0 && a.Substring(projectType).StartsWith("<ProjectType>VisualBasic"))
+                            string templateText = System.IO.File.ReadAllText(f);
+                            int projectType = templateText.IndexOf("<ProjectType>");
+                            if (projectType > 0 && templateText.Substring(projectType).StartsWith("<ProjectType>VisualBasic"))
                             {
                                 path = ZipPath + "\\Form1.vb.txt";
                             }
@@ -159,9 +159,9 @@ namespace OpcdanetWizardDialog
                     {
                         if (f.EndsWith(".vstemplate"))
                         {
-                            string a = System.IO.File.ReadAllText(f);
-                            int projectType = a.IndexOf("<ProjectType>");
-                            if (projectType > 0 && a.Substring(projectType).StartsWith("<ProjectType>VisualBasic"))
+                            string templateText = System.IO.File.ReadAllText(f);
+                            int projectType = templateText.IndexOf("<ProjectType>");
+                            if (projectType > 0 && templateText.Substring(projectType).StartsWith("<ProjectType>VisualBasic"))
                             {
                                 path = ZipPath + "\\Form1.Designer.vb.txt";
                             }
