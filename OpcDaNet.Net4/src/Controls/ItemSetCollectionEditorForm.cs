@@ -3,7 +3,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Xml.Serialization;
 
 
 namespace OPCDA.NET.Controls
@@ -205,7 +204,7 @@ namespace OPCDA.NET.Controls
       }
       #endregion
 
-      private void ItemCollectionEditorForm_FormClosed(object sender, FormClosedEventArgs e)
+      private void ItemSetCollectionEditorForm_FormClosed(object sender, FormClosedEventArgs e)
       {
       }
 
@@ -643,7 +642,7 @@ namespace OPCDA.NET.Controls
          Name = "ItemSetCollectionEditorForm";
          Text = "Define Sets of item definitions";
          Load += ItemSetCollectionEditorForm_Load;
-         FormClosed += ItemCollectionEditorForm_FormClosed;
+         FormClosed += ItemSetCollectionEditorForm_FormClosed;
          panel1.ResumeLayout(false);
          panel1.PerformLayout();
          panel2.ResumeLayout(false);
