@@ -135,10 +135,7 @@ public class AEWrapper
         int revisedBufferTime = 0;
         int revisedMaxSize = 0;
 
-        if (bActive != 0)
-            active = true;
-        else
-            active = false;
+        active = bActive != 0;
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)hndPlugin);
         APlugin = (NSPlugin.AlarmEventServer)gch.Target;
         *subscrHandle = 0;
@@ -263,7 +260,7 @@ public class AEWrapper
         GCHandle gch = GCHandle.FromIntPtr((IntPtr)SubscrHnd);
         pEvSubscr = (NSPlugin.EventSubscription)gch.Target;
         iRetVal = pEvSubscr.GetState(ref Active, ref BufferTime, ref MaxSize, ref hClientHandle);
-        *pbActive = Active == true ? 1 : 0;
+        *pbActive = Active ? 1 : 0;
         *pdwBufferTime = (uint)BufferTime;
         *pdwMaxSize = (uint)MaxSize;
         *phClientSubscription = (uint)hClientHandle;
