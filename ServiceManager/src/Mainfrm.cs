@@ -55,7 +55,7 @@ namespace ServiceManager
                         silent = true;
                     else if (arg.ToLower().StartsWith("/description"))
                         serviceDescription = arg.Length > 13 ? arg.Substring(13) : "";
-                    else if (!arg.StartsWith("/") & arg.ToLower().EndsWith(".exe"))
+                    else if (!arg.StartsWith("/") && arg.ToLower().EndsWith(".exe"))
                         serviceExe = arg;
 
                 }
@@ -71,7 +71,7 @@ namespace ServiceManager
                     // list is never shown.
                     if (silent)
                         Close();
-                    else if (result == DialogResult.OK & nsdlg.ServiceName != null) {
+                    else if (result == DialogResult.OK && nsdlg.ServiceName != null) {
                         // Waits one second before re-reading the service list after the install
                         // attempt.
                         Thread.Sleep(1000);
@@ -121,7 +121,7 @@ namespace ServiceManager
             foreach (ServiceController service in services) {
                 // An empty filter lists everything. Otherwise the service name, not the display
                 // name, must start with the filter text, ignoring case.
-                if ((tbNameFilter.Text == "") | service.ServiceName.ToLower().StartsWith(tbNameFilter.Text.ToLower())) {
+                if (tbNameFilter.Text == "" || service.ServiceName.ToLower().StartsWith(tbNameFilter.Text.ToLower())) {
                     item = new ListViewItem(service.ServiceName);
                     // The controller is kept on the item so the uninstall check can read its
                     // status.
