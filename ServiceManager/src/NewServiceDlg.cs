@@ -6,7 +6,6 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.ServiceProcess;
 using System.Windows.Forms;
-using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.Win32;
 
 namespace ServiceManager
@@ -630,14 +629,10 @@ namespace ServiceManager
             }
             catch (Exception ex)
             {
-                // Records the exception in the Visual Basic Err state and clears it again after
-                // handling.
-                ProjectData.SetProjectError(ex);
                 if (!this.Silent)
                 {
                     MessageBox.Show(ex.Message, "InstallService Exception");
                 }
-                ProjectData.ClearProjectError();
             }
         }
 
