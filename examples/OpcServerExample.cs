@@ -96,15 +96,15 @@ namespace Examples
             int browser;
             rc = AEWrapper.maeCreateBrowser(server, &browser);
             Console.WriteLine("Browser: " + rc);
-            rc = AEWrapper.maeChangeBrowsePosition(browser, __MIDL___MIDL_itf_opc_ae_0257_0001.OPCAE_BROWSE_DOWN, Uni("Plant"));
+            rc = AEWrapper.maeChangeBrowsePosition(browser, OPCAEBROWSEDIRECTION.OPCAE_BROWSE_DOWN, Uni("Plant"));
             char* qualified;
             int rc2 = AEWrapper.maeGetQualifiedAreaName(browser, Uni("Tanks"), &qualified);
             Console.WriteLine("Down into Plant: " + rc + "; area Tanks is " + Auto(qualified) + " (" + rc2 + ")");
-            AEWrapper.maeChangeBrowsePosition(browser, __MIDL___MIDL_itf_opc_ae_0257_0001.OPCAE_BROWSE_DOWN, Uni("Tanks"));
+            AEWrapper.maeChangeBrowsePosition(browser, OPCAEBROWSEDIRECTION.OPCAE_BROWSE_DOWN, Uni("Tanks"));
             rc = AEWrapper.maeGetQualifiedSourceName(browser, Uni("Tank1"), &qualified);
             Console.WriteLine("Source Tank1 in Plant.Tanks is " + Auto(qualified) + " (" + rc + ")");
-            rc = AEWrapper.maeChangeBrowsePosition(browser, __MIDL___MIDL_itf_opc_ae_0257_0001.OPCAE_BROWSE_UP, Uni(""));
-            rc2 = AEWrapper.maeChangeBrowsePosition(browser, __MIDL___MIDL_itf_opc_ae_0257_0001.OPCAE_BROWSE_TO, Uni("Plant.Pumps"));
+            rc = AEWrapper.maeChangeBrowsePosition(browser, OPCAEBROWSEDIRECTION.OPCAE_BROWSE_UP, Uni(""));
+            rc2 = AEWrapper.maeChangeBrowsePosition(browser, OPCAEBROWSEDIRECTION.OPCAE_BROWSE_TO, Uni("Plant.Pumps"));
             Console.WriteLine("Back up: " + rc + "; to Plant.Pumps: " + rc2);
 
             COpcEventSubscription* subscription = (COpcEventSubscription*)Marshal.AllocHGlobal(sizeof(COpcEventSubscription));

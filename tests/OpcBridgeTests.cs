@@ -152,19 +152,19 @@ namespace Tests
             Assert.Equal(0, AEWrapper.maeCreateBrowser(server, &browser));
             Assert.NotEqual(0, browser);
             char* name;
-            Assert.Equal(0, AEWrapper.maeChangeBrowsePosition(browser, __MIDL___MIDL_itf_opc_ae_0257_0001.OPCAE_BROWSE_DOWN, Uni("Plant")));
+            Assert.Equal(0, AEWrapper.maeChangeBrowsePosition(browser, OPCAEBROWSEDIRECTION.OPCAE_BROWSE_DOWN, Uni("Plant")));
             Assert.Equal(0, AEWrapper.maeGetQualifiedAreaName(browser, Uni("Pumps"), &name));
             Assert.Equal("Plant.Pumps", Auto(name));
-            Assert.Equal(0, AEWrapper.maeChangeBrowsePosition(browser, __MIDL___MIDL_itf_opc_ae_0257_0001.OPCAE_BROWSE_TO, Uni("Plant.Tanks")));
+            Assert.Equal(0, AEWrapper.maeChangeBrowsePosition(browser, OPCAEBROWSEDIRECTION.OPCAE_BROWSE_TO, Uni("Plant.Tanks")));
             Assert.Equal(0, AEWrapper.maeGetQualifiedSourceName(browser, Uni("Tank2"), &name));
             Assert.Equal("Plant.Tanks.Tank2", Auto(name));
             name = (char*)7;
             Assert.Equal(E_INVALIDARG, AEWrapper.maeGetQualifiedSourceName(browser, Uni("Pump1"), &name));
             Assert.Equal((IntPtr)7, (IntPtr)name);
-            Assert.Equal(0, AEWrapper.maeChangeBrowsePosition(browser, __MIDL___MIDL_itf_opc_ae_0257_0001.OPCAE_BROWSE_UP, Uni("")));
-            Assert.Equal(0, AEWrapper.maeChangeBrowsePosition(browser, __MIDL___MIDL_itf_opc_ae_0257_0001.OPCAE_BROWSE_UP, Uni("")));
-            Assert.Equal(-2147467259, AEWrapper.maeChangeBrowsePosition(browser, __MIDL___MIDL_itf_opc_ae_0257_0001.OPCAE_BROWSE_UP, Uni("")));
-            Assert.Equal(E_INVALIDARG, AEWrapper.maeChangeBrowsePosition(browser, __MIDL___MIDL_itf_opc_ae_0257_0001.OPCAE_BROWSE_DOWN, Uni("Nowhere")));
+            Assert.Equal(0, AEWrapper.maeChangeBrowsePosition(browser, OPCAEBROWSEDIRECTION.OPCAE_BROWSE_UP, Uni("")));
+            Assert.Equal(0, AEWrapper.maeChangeBrowsePosition(browser, OPCAEBROWSEDIRECTION.OPCAE_BROWSE_UP, Uni("")));
+            Assert.Equal(-2147467259, AEWrapper.maeChangeBrowsePosition(browser, OPCAEBROWSEDIRECTION.OPCAE_BROWSE_UP, Uni("")));
+            Assert.Equal(E_INVALIDARG, AEWrapper.maeChangeBrowsePosition(browser, OPCAEBROWSEDIRECTION.OPCAE_BROWSE_DOWN, Uni("Nowhere")));
             AEWrapper.maeRemoveBrowser(browser);
             AEWrapper.maeRemoveAEServer(server);
         }

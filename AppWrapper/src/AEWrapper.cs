@@ -71,7 +71,7 @@ public class AEWrapper
     /// The native direction value is cast straight to the plugin enum, so both enums must use the
     /// same numbering.
     /// </summary>
-    public static unsafe int maeChangeBrowsePosition(int BrowserHnd, __MIDL___MIDL_itf_opc_ae_0257_0001 dwBrowseDirection, char* szString)
+    public static unsafe int maeChangeBrowsePosition(int BrowserHnd, OPCAEBROWSEDIRECTION dwBrowseDirection, char* szString)
     {
         NSPlugin.EventAreaBrowser pAEBrowser = null;
         int iRetVal;

@@ -42,7 +42,7 @@ public struct tagOPCBROWSEELEMENT
 /// <summary>
 /// The AE browse direction, numbered like NSPlugin.OPCBROWSEDIRECTION.
 /// </summary>
-public enum __MIDL___MIDL_itf_opc_ae_0257_0001
+public enum OPCAEBROWSEDIRECTION
 {
     OPCAE_BROWSE_UP = 1,
     OPCAE_BROWSE_DOWN = 2,
